@@ -209,6 +209,8 @@ public class GameManager : MonoBehaviour
             return;
         }
 
+        // The ball is active again before it is moved: GetComponentInChildren skips inactive objects.
+        ball.SetActive(true);
         MoveBallToNextLevel();
         // Uses the smoothed move here, while the start and picked levels snap the camera.
         MoveCameraToNextLevel();
@@ -219,8 +221,6 @@ public class GameManager : MonoBehaviour
         nbReset++;
         SetHoleName();
         SetParText();
-
-        ball.SetActive(true);
     }
 
     private void SaveScore(int nbShot, int par)

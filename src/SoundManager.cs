@@ -43,7 +43,7 @@ public class SoundManager : MonoBehaviour
 
     private static System.Collections.Generic.Dictionary<string, int> _musics;
 
-    public void PlaySFX(string clip, float volume, bool pitchMod) // peux jouer 2 SFX en même temps
+    public void PlaySFX(string clip, float volume, bool pitchMod = false) // peux jouer 2 SFX en même temps
     {
         AudioClip audioPlayed = null;
 
