@@ -89,13 +89,20 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
+        AudioClip current;
         public float volume = 1f;
         public float pitch = 1f;
         public bool mute;
         public bool loop;
         bool playing;
         float playedAt;
+
+        /// <summary>A new clip stops the one playing.</summary>
+        public AudioClip clip
+        {
+            get => current;
+            set { if (value != current) playing = false; current = value; }
+        }
 
         /// <summary>False again once the clip's length has passed, unless it loops.</summary>
         public bool isPlaying => playing && clip != null && (loop || Time.time - playedAt < clip.length);

@@ -27,11 +27,12 @@ public static class Play
     public static GameObject Hole(int index) => Gm.listLevels[index];
     public static T Child<T>(GameObject hole, string name) => hole.transform.Find(name).GetComponent<T>();
 
-    /// <summary>A touch drag starting on the ball and going by (dx, dy) world units; the shot goes the other way.</summary>
+    /// <summary>A touch drag starting on the ball and going by (dx, dy) world units, and one frame for the push; the shot goes the other way.</summary>
     public static void Shoot(float dx, float dy)
     {
         Vector3 from = Scenes.ToScreen(Ball.transform.position);
         Scenes.Drag(from, from + new Vector3(dx * 100, dy * 100, 0));
+        Engine.Step();
     }
 
     /// <summary>Steps until the condition holds, at most max frames; returns the frames it took.</summary>
