@@ -258,7 +258,7 @@ public static class Scenes
 
     // ---------------------------------------------------------------- EditorScene
 
-    /// <summary>The tilemap editor's Bloc cells are at x 10 to 14, the grid editor's cells at x -2 to 2, y -2 to 2.</summary>
+    /// <summary>The tilemap editor's Bloc cells are at x -2 to 2, y 4 to 7, the grid editor's cells at x -2 to 2, y -2 to 2.</summary>
     static void BuildEditor()
     {
         Camera(0, 0);
@@ -290,18 +290,18 @@ public static class Scenes
             e.wallMap = Make("WallMap", null, 0, 0, typeof(Tilemap)).GetComponent<Tilemap>();
             e.groundMap = Make("GroundMap", null, 0, 0, typeof(Tilemap)).GetComponent<Tilemap>();
         });
-        for (int x = 10; x <= 14; x++)
-            for (int y = -2; y <= 2; y++)
+        for (int x = -2; x <= 2; x++)
+            for (int y = 4; y <= 7; y++)
                 Box("Bloc", null, x, y, 1, 1).AddComponent<Bloc>();
 
-        // Grid editor: cells on their own layer, terrain pieces on another, each piece's collider covering
-        // the cell it was placed for (half a cell right and down from its position).
+        // Grid editor: cells on their own layer, terrain pieces on another, each piece's collider (ground
+        // that the ball rolls over) covering the cell it was placed for, half a cell right and down.
         GameObject grid = new GameObject("GridPlacement");
         GameObject[] Pieces(string name, int n) => Enumerable.Range(0, n).Select(k =>
         {
             GameObject piece = Prefab(name + "[" + k + "]", typeof(SpriteRenderer));
             piece.layer = LayerTerrain;
-            Add<BoxCollider2D>(piece, b => b.offset = new Vector2(.5f, -.5f));
+            Add<BoxCollider2D>(piece, b => { b.offset = new Vector2(.5f, -.5f); b.isTrigger = true; });
             return piece;
         }).ToArray();
         GameObject ball2D = Prefab("Ball2D");

@@ -48,8 +48,9 @@ public class BallScript : MonoBehaviour
         {
             rb.velocity = Vector2.zero;
 
-            // Strokes are checked only once per shot, until JustShotF is called again.
-            if (!checkGM)
+            // Strokes are checked only once per shot, until JustShotF is called again, and only where a
+            // GameManager counts them (not in the editor's play mode).
+            if (!checkGM && gm != null)
             {
                 gm.CheckIfNoMoreStrokes();
                 checkGM = true;

@@ -10,6 +10,9 @@ public class SelectTemplate : MonoBehaviour
     /// </summary>
     public GameObject template;
 
+    // The preview that follows the mouse; one at a time for all the template buttons.
+    private static GameObject selected;
+
     // Start is called before the first frame update
     void Start()
     {
@@ -24,6 +27,11 @@ public class SelectTemplate : MonoBehaviour
 
     public void onSelectTemplate()
     {
-
+        // A newly selected template replaces the preview of the one selected before.
+        if (selected != null)
+        {
+            Destroy(selected);
+        }
+        selected = Instantiate(template);
     }
 }
