@@ -40,17 +40,12 @@ public class CourseTests
     public void ADragAimsAndTheReleaseShootsCountingAStroke()
     {
         Load("SP_1");
-        Vector3 ball = Scenes.ToScreen(Ball.transform.position);
-        Input.touches.Add(new Touch { phase = TouchPhase.Began, position = ball });
-        Engine.Step();
-        Input.touches.Add(new Touch { phase = TouchPhase.Moved, position = ball + new Vector3(0, -100, 0) });
-        Engine.Step();
+        Vector3 end = Aim(new Vector3(0, -100, 0));
         LineRenderer line = Find("Line(Clone)").GetComponent<LineRenderer>();
         Assert.Equal(new Vector3(0, -3, 0), line.GetPosition(1));
         Assert.Equal(new Color(1, .5f, .5f), line.colorGradient.colorKeys[1].color);
 
-        Input.touches.Add(new Touch { phase = TouchPhase.Ended, position = ball + new Vector3(0, -100, 0) });
-        Engine.Step(2);
+        Release(end);
         Assert.Null(Find("Line(Clone)"));
         Assert.Equal(1, Gm.nbShot);
         Assert.Equal("4", Text("StrokesLeft"));

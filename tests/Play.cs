@@ -27,13 +27,26 @@ public static class Play
     public static GameObject Hole(int index) => Gm.listLevels[index];
     public static T Child<T>(GameObject hole, string name) => hole.transform.Find(name).GetComponent<T>();
 
-    /// <summary>A touch drag starting on the ball and going by (dx, dy) world units, and one frame for the push; the shot goes the other way.</summary>
-    public static void Shoot(float dx, float dy)
+    /// <summary>Puts a finger on the ball and moves it by offset screen pixels, a frame each; returns where it is.</summary>
+    public static Vector3 Aim(Vector3 offset)
     {
-        Vector3 from = Scenes.ToScreen(Ball.transform.position);
-        Scenes.Drag(from, from + new Vector3(dx * 100, dy * 100, 0));
+        Vector3 ball = Scenes.ToScreen(Ball.transform.position);
+        Input.touches.Add(new Touch { phase = TouchPhase.Began, position = ball });
         Engine.Step();
+        Input.touches.Add(new Touch { phase = TouchPhase.Moved, position = ball + offset });
+        Engine.Step();
+        return ball + offset;
     }
+
+    /// <summary>Lifts the finger, and one frame more for the push.</summary>
+    public static void Release(Vector3 at)
+    {
+        Input.touches.Add(new Touch { phase = TouchPhase.Ended, position = at });
+        Engine.Step(2);
+    }
+
+    /// <summary>A drag from the ball by (dx, dy) world units; the shot goes the other way.</summary>
+    public static void Shoot(float dx, float dy) => Release(Aim(new Vector3(dx * 100, dy * 100, 0)));
 
     /// <summary>Steps until the condition holds, at most max frames; returns the frames it took.</summary>
     public static int Until(System.Func<bool> condition, int max = 2000)

@@ -88,15 +88,10 @@ public class RulesTests
     public void AShotIsCappedAtTheMaximumDragAndItsLineClampedPerAxis()
     {
         Load("SP_1");
-        Vector3 ball = Scenes.ToScreen(Ball.transform.position);
-        Input.touches.Add(new Touch { phase = TouchPhase.Began, position = ball });
-        Engine.Step();
-        Input.touches.Add(new Touch { phase = TouchPhase.Moved, position = ball + new Vector3(300, -400, 0) });
-        Engine.Step();
+        Vector3 end = Aim(new Vector3(300, -400, 0));
         Assert.Equal(new Vector3(-2, -2, 0), Find("Line(Clone)").GetComponent<LineRenderer>().GetPosition(1));
         Assert.Equal(Color.red, Find("Line(Clone)").GetComponent<LineRenderer>().colorGradient.colorKeys[1].color);
-        Input.touches.Add(new Touch { phase = TouchPhase.Ended, position = ball + new Vector3(300, -400, 0) });
-        Engine.Step(2);
+        Release(end);
         Assert.Equal(2 * 250 * Engine.FixedStep / (1 + Engine.FixedStep * .75f), Body.velocity.magnitude, 3);
         Assert.Equal(-.6f, Body.velocity.normalized.x, 3);
     }
