@@ -377,8 +377,8 @@ public class GameManager : MonoBehaviour
         nbReset++;
 
         // With nbResetAd 5, every fifth reset (hole changes included) shows an interstitial and
-        // the counter starts over.
-        if(nbReset == nbResetAd)
+        // the counter starts over; a hole change that reached the count shows it at the next reset.
+        if(nbReset >= nbResetAd)
         {
             ShowAd("video");
             nbReset = 0;

@@ -187,6 +187,12 @@ public class CourseTests
         Assert.True(Ball.activeSelf);
         menu.ClicOnResetButton();
         Assert.Equal(new[] { "video" }, Monetization.shown);
+
+        // A hole change counts too, and when it reaches the fifth the next reset shows the ad.
+        for (int i = 1; i <= 4; i++) menu.ClicOnResetButton();
+        Gm.NextLevel();
+        menu.ClicOnResetButton();
+        Assert.Equal(new[] { "video", "video" }, Monetization.shown);
     }
 
     [Fact]
