@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Sits on the main camera: jolts it through a few small random offsets around where it stands, then
-/// takes the last offset off again.
+/// Sits on the main camera: moves it through a few small random offsets around where it stands, then
+/// back to where it stands.
 /// </summary>
 public class CameraShake : MonoBehaviour
 {
@@ -11,10 +11,10 @@ public class CameraShake : MonoBehaviour
     Coroutine shaking;
 
     /// <summary>
-    /// nbShakes offsets of at most amplitude on x and y, shakesPerSecond of them a second: Shake(.075f, 5, 5f)
-    /// shakes for one second.
+    /// nbShakes offsets of at most amplitude on x and y, each reached at speed units per second:
+    /// Shake(.075f, 5, 5f) is over in about ten frames.
     /// </summary>
-    public void Shake(float amplitude, int nbShakes, float shakesPerSecond)
+    public void Shake(float amplitude, int nbShakes, float speed)
     {
         // A new shake replaces one still running, which first gives its offset back.
         if (shaking != null)
@@ -23,24 +23,31 @@ public class CameraShake : MonoBehaviour
             transform.position -= offset;
             offset = Vector3.zero;
         }
-        shaking = StartCoroutine(ShakeCamera(amplitude, nbShakes, shakesPerSecond));
+        shaking = StartCoroutine(ShakeCamera(amplitude, nbShakes, speed));
     }
 
-    IEnumerator ShakeCamera(float amplitude, int nbShakes, float shakesPerSecond)
+    IEnumerator ShakeCamera(float amplitude, int nbShakes, float speed)
     {
-        for (int i = 0; i < nbShakes; i++)
+        for (int i = 0; i <= nbShakes; i++)
         {
-            // The offset is added to where the camera stands, so a camera move during the shake still
-            // arrives where it was going.
-            transform.position -= offset;
-            offset = new Vector3(Random.Range(-amplitude, amplitude), Random.Range(-amplitude, amplitude), 0f);
-            transform.position += offset;
+            // The last target is no offset at all, which puts the camera back.
+            Vector3 target = Vector3.zero;
+            if (i < nbShakes)
+            {
+                target = new Vector3(Random.Range(-amplitude, amplitude), Random.Range(-amplitude, amplitude), 0f);
+            }
 
-            yield return new WaitForSeconds(1f / shakesPerSecond);
+            // Only the offset is moved, on top of where the camera stands, so a camera move during the
+            // shake still arrives where it was going.
+            while (offset != target)
+            {
+                transform.position -= offset;
+                offset = Vector3.MoveTowards(offset, target, speed * Time.deltaTime);
+                transform.position += offset;
+                yield return null;
+            }
         }
 
-        transform.position -= offset;
-        offset = Vector3.zero;
         shaking = null;
     }
 }

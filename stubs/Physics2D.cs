@@ -62,7 +62,6 @@ namespace UnityEngine
         public ContactPoint2D[] contacts;
         public Vector2 relativeVelocity;
         public Rigidbody2D rigidbody;
-        public Collider2D collider;
         public ContactPoint2D GetContact(int index) => contacts[index];
     }
 
@@ -127,8 +126,8 @@ namespace UnityEngine
                     Vector2 va = ra == null ? Vector2.zero : ra.velocity, vb = rb == null ? Vector2.zero : rb.velocity;
                     Vector2 point = a.Center - normal * (a is CircleCollider2D ca ? ca.radius : 0f);
                     SendPair(a, b, "OnCollisionEnter2D",
-                        new Collision2D { contacts = new[] { new ContactPoint2D { normal = normal, point = point } }, relativeVelocity = vb - va, rigidbody = rb, collider = b },
-                        new Collision2D { contacts = new[] { new ContactPoint2D { normal = -normal, point = point } }, relativeVelocity = va - vb, rigidbody = ra, collider = a });
+                        new Collision2D { contacts = new[] { new ContactPoint2D { normal = normal, point = point } }, relativeVelocity = vb - va, rigidbody = rb },
+                        new Collision2D { contacts = new[] { new ContactPoint2D { normal = -normal, point = point } }, relativeVelocity = va - vb, rigidbody = ra });
                 }
             }
             foreach ((Collider2D a, Collider2D b) in contacts.Where(p => !now.Contains(p)).ToList())
@@ -204,7 +203,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }

@@ -20,12 +20,11 @@ namespace UnityEngine
     {
         Vector3[] positions = new Vector3[0];
         public Gradient colorGradient;
-        public int positionCount => positions.Length;
         public void SetPositions(Vector3[] values) => positions = (Vector3[])values.Clone();
         public Vector3 GetPosition(int index) => positions[index];
     }
 
-    public enum GradientMode { Blend, Fixed }
+    public enum GradientMode { Blend }
 
     public struct GradientColorKey
     {

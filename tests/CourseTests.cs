@@ -132,11 +132,14 @@ public class CourseTests
         Assert.Equal(1, PlayerPrefs.GetInt("achv_1"));
         Assert.Null(Find("Ball"));
 
-        // The win word pulses between its sizes.
+        // The camera shakes around its place and comes back to it; the win word pulses between its sizes.
         TMPro.TextMeshProUGUI word = Gm.panelWinLevel.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
-        List<float> sizes = Enumerable.Range(0, 20).Select(i => { Engine.Step(); return word.fontSizeMax; }).ToList();
-        Assert.All(sizes, s => Assert.InRange(s, 60f, 80f));
-        Assert.True(sizes.Distinct().Count() > 10);
+        List<(Vector3 camera, float size)> frames = Enumerable.Range(0, 20).Select(i => { Engine.Step(); return (Camera.main.transform.position, word.fontSizeMax); }).ToList();
+        Assert.Contains(frames, f => f.camera != new Vector3(0, 0, -10));
+        Assert.All(frames, f => Assert.InRange((f.camera - new Vector3(0, 0, -10)).magnitude, 0f, .11f));
+        Assert.True(frames.Last().camera == new Vector3(0, 0, -10));
+        Assert.All(frames, f => Assert.InRange(f.size, 60f, 80f));
+        Assert.True(frames.Select(f => f.size).Distinct().Count() > 10);
     }
 
     [Fact]

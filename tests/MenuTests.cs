@@ -82,7 +82,6 @@ public class MenuTests
         Load("MainMenu");
         Menu.ClicOnEditorButton();
         Assert.Equal("EditorScene", SceneManager.GetActiveScene().name);
-        Application.quitRequested = false;
         Load("MainMenu");
         Menu.ClicOnQuitButton();
         Assert.True(Application.quitRequested);
