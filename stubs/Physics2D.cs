@@ -81,8 +81,7 @@ namespace UnityEngine
     {
         internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
-        static List<Collider2D> Colliders() => Engine.Live().Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+        static List<Collider2D> Colliders() => Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
 
         /// <summary>With a zero direction, as the scripts call it: the first collider on the mask's layers that holds the point.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
@@ -92,7 +91,7 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            foreach (Rigidbody2D rb in Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
+            foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (rb.sleeping) continue;
                 Vector2 v = (rb.velocity + rb.force * dt / rb.mass) / (1f + dt * rb.drag);
@@ -244,8 +243,7 @@ namespace UnityEngine
     {
         public const float PixelsPerUnit = 100f, ScreenWidth = 1080f, ScreenHeight = 1920f;
 
-        public static Camera main => Engine.Live().Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
-            .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(transform.position.x + (p.x - ScreenWidth / 2) / PixelsPerUnit, transform.position.y + (p.y - ScreenHeight / 2) / PixelsPerUnit, transform.position.z + p.z);
 

@@ -48,13 +48,11 @@ namespace UnityEngine.EventSystems
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
-            foreach (GameObject go in Engine.Live().Where(g => g.activeInHierarchy && g.transform is RectTransform))
+            foreach (UI.Image image in Object.FindObjectsOfType<UI.Image>())
             {
-                UI.Image image = go.GetComponent<UI.Image>();
-                RectTransform rect = (RectTransform)go.transform;
-                if (image != null && image.enabled && Math.Abs(eventData.position.x - rect.anchoredPosition.x) <= rect.sizeDelta.x / 2
+                if (image.enabled && image.transform is RectTransform rect && Math.Abs(eventData.position.x - rect.anchoredPosition.x) <= rect.sizeDelta.x / 2
                     && Math.Abs(eventData.position.y - rect.anchoredPosition.y) <= rect.sizeDelta.y / 2)
-                    raycastResults.Add(new RaycastResult { gameObject = go });
+                    raycastResults.Add(new RaycastResult { gameObject = image.gameObject });
             }
         }
 
