@@ -18,7 +18,7 @@ public class BallCollect : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.CompareTag("collectible"))
+        if (collision.CompareTag("collectible") && gm != null)
         {
             SoundManager.instance.PlaySFX("gem", .5f);
             gm.GotGem(collision.GetComponent<GemScript>());

@@ -56,6 +56,7 @@ public class DragShotMover2D : MonoBehaviour {
 					if((rb.velocity == Vector2.zero) && !IsPointerOverUIObject(touch))
 					{
 						mouseDragging = true;
+						forceVector = Vector2.zero;
 
 						line = (GameObject)Instantiate(lineRenderer, transform.position, Quaternion.identity);
 						lineR = line.GetComponent<LineRenderer>();
@@ -155,6 +156,11 @@ public class DragShotMover2D : MonoBehaviour {
 							gm.RemoveOneStroke();
 						}
 					}
+					break;
+
+				case TouchPhase.Canceled:
+					mouseDragging = false;
+					Destroy(line);
 					break;
 			}
 		}

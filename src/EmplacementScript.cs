@@ -109,6 +109,7 @@ public class EmplacementScript : MonoBehaviour
     /// This is a toggle. A second press returns to creation, not to the mode used before.
     /// </summary>
     public void EraseButton(){
+        if (modeSelected == mode.play) PlayButton();
         if (modeSelected != mode.erase){
             modeSelected = mode.erase;
             GameObject.Find("ButtonErase").GetComponent<UnityEngine.UI.Image>().color = Color.green;
@@ -161,6 +162,7 @@ public class EmplacementScript : MonoBehaviour
     }
     
     public void ItemsButton(){
+        if (modeSelected == mode.play) PlayButton();
         if (modeSelected != mode.items){
             modeSelected = mode.items;
             GameObject.Find("ButtonItems").GetComponent<UnityEngine.UI.Image>().color = Color.green;

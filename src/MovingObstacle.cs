@@ -51,11 +51,11 @@ public class MovingObstacle: MonoBehaviour {
 
 			{
 				childTarget++;
-				// Past the last child it steps back to the second-to-last; with one child this
-				// reaches -1.
+				// Past the last child it steps back to the second-to-last; with one child it stays
+				// on that child.
 				if(transform.childCount - 1 < childTarget)
 				{
-					childTarget -= 2;
+					childTarget = Mathf.Max(childTarget - 2, 0);
 					reverse = true;
 				}
 			}

@@ -73,6 +73,7 @@ public class RoomSpawner : MonoBehaviour
             }
             if (!other.GetComponent<RoomSpawner>().spawned && !spawned)
             {
+                Instantiate(templates.closedRoom, transform.position, Quaternion.identity, rooms);
                 Destroy(gameObject);
             }
             spawned = true;

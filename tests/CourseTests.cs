@@ -58,6 +58,13 @@ public class CourseTests
         Until(() => Body.velocity.magnitude == 0f);
         Scenes.Drag(new Vector2(1000, 1840), new Vector2(1000, 1700));
         Assert.Equal(1, Gm.nbShot);
+
+        // A tap with no drag after a shot does not push the ball with that shot's force.
+        Vector3 at = Scenes.ToScreen(Ball.transform.position);
+        Input.touches.Add(new Touch { phase = TouchPhase.Began, position = at });
+        Engine.Step();
+        Release(at);
+        Assert.Equal(Vector2.zero, Body.velocity);
     }
 
     [Fact]
@@ -240,5 +247,15 @@ public class CourseTests
         SceneManager.LoadScene("SP_1");
         Engine.Step();
         Assert.Equal(.6f, Hole(0).transform.Find("Gem").GetComponent<SpriteRenderer>().color.a);
+
+        // Where no GameManager was found, the ball passes over a gem and nothing is taken.
+        Engine.Reset();
+        GameObject ball = new GameObject("Ball", typeof(Rigidbody2D));
+        new GameObject("BallSprite", typeof(CircleCollider2D), typeof(BallCollect)).transform.SetParent(ball.transform);
+        GameObject lone = new GameObject("Gem", typeof(CircleCollider2D));
+        lone.tag = "collectible";
+        lone.GetComponent<CircleCollider2D>().isTrigger = true;
+        Engine.Step(2);
+        Assert.Equal(Vector3.zero, lone.transform.position);
     }
 }

@@ -131,6 +131,15 @@ public class EditorTests
         Assert.False(Cell(0, 0).GetComponent<BoxCollider2D>().enabled);
         Assert.Null(Find("GridPlacement").transform.Cast<Transform>().FirstOrDefault(c => c.childCount == 0 && c.gameObject.activeSelf));
         Assert.False(Find("flag(Clone)").GetComponent<SpriteRenderer>().enabled);
+        // Another mode's button leaves play first, so play starts again with one ball.
+        buttons.ClicOnEraseButton();
+        Engine.Step();
+        Assert.Null(Find("Ball2D(Clone)"));
+        Assert.Equal(Color.white, Find("ButtonPlay").GetComponent<Image>().color);
+        buttons.ClicOnEraseButton();
+        buttons.ClicOnPlayButton();
+        Engine.Step();
+        Assert.Single(Object.FindObjectsOfType<DragShotMover2D>());
         buttons.ClicOnPlayButton();
         Engine.Step();
         Assert.Null(Find("Ball2D(Clone)"));
@@ -191,24 +200,29 @@ public class EditorTests
         templates.topRooms = new[] { Room("TopRoom", true) };
         templates.rightRooms = new[] { Room("RightRoom", true) };
         (templates.T, templates.R, templates.B, templates.L) = (Room("T", true), Room("R", true), Room("B", true), Room("L", true));
+        templates.closedRoom = Engine.Prefab(new GameObject("ClosedRoom"));
         GameObject start = Room("StartRoom", false);
         start.transform.SetParent(rooms.transform);
         Point(start.transform.GetChild(1), 1, 0, 10);
         Point(start.transform.GetChild(1), 2, 10, 0);
+        // Two points that need a room on the same spot: a closed room fills it.
+        Point(start.transform.GetChild(1), 3, -10, 0);
+        Point(start.transform.GetChild(1), 4, -10, 0);
 
         Engine.Step(10);
-        Assert.Equal(new[] { "StartRoom", "BottomRoom(Clone)", "LeftRoom(Clone)" }, rooms.transform.Cast<Transform>().Select(t => t.name));
-        Assert.Equal(new Vector3(0, 10, 0), rooms.transform.GetChild(1).position);
-        Assert.Equal(new Vector3(10, 0, 0), rooms.transform.GetChild(2).position);
+        Assert.Equal(new[] { "StartRoom", "ClosedRoom(Clone)", "BottomRoom(Clone)", "LeftRoom(Clone)" }, rooms.transform.Cast<Transform>().Select(t => t.name));
+        Assert.Equal(new Vector3(-10, 0, 0), rooms.transform.GetChild(1).position);
+        Assert.Equal(new Vector3(0, 10, 0), rooms.transform.GetChild(2).position);
+        Assert.Equal(new Vector3(10, 0, 0), rooms.transform.GetChild(3).position);
 
         GameObject late = Point(rooms.transform, 3, 10, 0);
         Engine.Step(10);
         Assert.True(late == null);
-        Assert.Equal(3, rooms.transform.childCount);
+        Assert.Equal(4, rooms.transform.childCount);
 
         Engine.Step(90);
-        Assert.Equal(new[] { "StartRoom", "B(Clone)", "L(Clone)" }, rooms.transform.Cast<Transform>().Select(t => t.name));
-        Assert.Equal(new Vector3(10, 0, 0), rooms.transform.GetChild(2).position);
+        Assert.Equal(new[] { "StartRoom", "ClosedRoom(Clone)", "B(Clone)", "L(Clone)" }, rooms.transform.Cast<Transform>().Select(t => t.name));
+        Assert.Equal(new Vector3(10, 0, 0), rooms.transform.GetChild(3).position);
     }
 
     [Fact]
