@@ -27,8 +27,7 @@ public class CourseTests
 
         Load("MainMenu");
         PlayerPrefs.SetInt("LevelPicked", 2);
-        SceneManager.LoadScene("SP_1");
-        Engine.Step();
+        Reload("SP_1");
         Assert.Equal("1.2", Text("HoleName"));
         Assert.Equal("6", Text("StrokesLeft"));
         Assert.Equal(new Vector3(20, -4, 0), Ball.transform.position);
@@ -244,8 +243,7 @@ public class CourseTests
         Assert.Equal("gemCollect", SoundManager.instance.sfxSource.clip.name);
 
         PlayerPrefs.SetString("1.1_gem", "got");
-        SceneManager.LoadScene("SP_1");
-        Engine.Step();
+        Reload("SP_1");
         Assert.Equal(.6f, Hole(0).transform.Find("Gem").GetComponent<SpriteRenderer>().color.a);
 
         // Where no GameManager was found, the ball passes over a gem and nothing is taken.

@@ -13,12 +13,6 @@ public class MenuTests
     static Transform Levels(string panel) => Find(panel).transform.GetChild(1).GetChild(0).GetChild(0);
     static Transform Totals(string panel) => Find(panel).transform.GetChild(1).GetChild(0).GetChild(1);
 
-    static void Reload()
-    {
-        SceneManager.LoadScene("MainMenu");
-        Engine.Step();
-    }
-
     [Fact]
     public void CoursePanelsShowMedalsGemsAndTotals()
     {
@@ -28,7 +22,7 @@ public class MenuTests
         PlayerPrefs.SetString("1.3_Medal", "bronze");
         PlayerPrefs.SetString("1.2_gem", "got");
         PlayerPrefs.SetString("1.3_gem", "got");
-        Reload();
+        Reload("MainMenu");
 
         Transform levels = Levels("PanelFirstWorld");
         Assert.Equal(new[] { "gold", "silver", "bronze" }, Enumerable.Range(0, 3).Select(i => levels.GetChild(i).GetChild(1).GetComponent<Image>().sprite.name));
@@ -48,7 +42,7 @@ public class MenuTests
         Assert.True(Levels("PanelFirstWorld").GetChild(0).GetComponent<Button>().interactable);
 
         PlayerPrefs.SetString("1.18_Medal", "bronze");
-        Reload();
+        Reload("MainMenu");
         Assert.True(Levels("PanelSecondWorld").GetChild(0).GetComponent<Button>().interactable);
         Assert.False(Levels("PanelSecondWorld").GetChild(1).GetComponent<Button>().interactable);
     }
@@ -101,7 +95,7 @@ public class MenuTests
         Assert.True(SoundManager.instance.sfxSource.mute);
         Assert.True(Menu.fPSCounter.activeSelf);
 
-        Reload();
+        Reload("MainMenu");
         Assert.Equal(new[] { "Music OFF", "SFX OFF", "FPS Counter ON" }, new[] { Text("TextMusic"), Text("TextSFX"), Text("TextFPS") });
         Assert.False(SoundManager.instance.musicSource.isPlaying);
         Assert.True(Menu.fPSCounter.activeSelf);

@@ -114,8 +114,7 @@ public class ObstacleTests
         menu.ClicOnMusicButton();
         Assert.False(SoundManager.instance.musicSource.isPlaying);
         Assert.Equal("off", PlayerPrefs.GetString("music"));
-        UnityEngine.SceneManagement.SceneManager.LoadScene("SP_1");
-        Engine.Step();
+        Reload("SP_1");
         menu = Find("GameManager").GetComponent<IGMenu>();
         Assert.Equal("musicOFF", menu.buttonMusic.GetComponent<UnityEngine.UI.Image>().sprite.name);
         menu.ClicOnMusicButton();
@@ -132,8 +131,7 @@ public class ObstacleTests
         Load("MainMenu");
         SoundManager sound = SoundManager.instance;
         Assert.Equal("song_world1", sound.musicSource.clip.name);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("SP_2");
-        Engine.Step();
+        Reload("SP_2");
         Assert.Same(sound, Assert.Single(UnityEngine.Object.FindObjectsOfType<SoundManager>()));
         Assert.Same(sound, SoundManager.instance);
         Assert.Equal("song_world2", sound.musicSource.clip.name);

@@ -14,6 +14,12 @@ public static class Play
         Engine.Reset();
         PlayerPrefs.DeleteAll();
         Scenes.Register();
+        Reload(scene, frames);
+    }
+
+    /// <summary>Loads a scene as the game does, keeping what DontDestroyOnLoad and PlayerPrefs keep.</summary>
+    public static void Reload(string scene, int frames = 1)
+    {
         SceneManager.LoadScene(scene);
         Engine.Step(frames);
     }

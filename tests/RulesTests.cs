@@ -74,8 +74,7 @@ public class RulesTests
         Assert.Equal(5, Reported.Length);
 
         PlayerPrefs.DeleteAll();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("SP_2");
-        Engine.Step();
+        Reload("SP_2");
         for (int i = 1; i <= 18; i++) PlayerPrefs.SetString("2." + i + "_Medal", "gold");
         foreach (int i in new[] { 9, 10, 11, 15, 17, 18 }) PlayerPrefs.SetString("2." + i + "_gem", "got");
         Gm.currentLevel = 1;
