@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static Play;
 
-/// <summary>Jobs 1 to 11: the course scenes SP_1 and SP_2 as the example builds them.</summary>
+/// <summary>The course scenes SP_1 and SP_2 as the example builds them.</summary>
 public class CourseTests
 {
     static void SignIn()

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>Jobs 16 to 19: the editors of the example's EditorScene, and room generation.</summary>
+/// <summary>The editors of the example's EditorScene, and room generation.</summary>
 public class EditorTests
 {
     static EditorTest Editor => Find("EditorManager").GetComponent<EditorTest>();

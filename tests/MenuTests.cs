@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>Jobs 12 to 15: the main menu as the example builds it.</summary>
+/// <summary>The main menu as the example builds it.</summary>
 public class MenuTests
 {
     static MainMenu Menu => Find("MainMenu").GetComponent<MainMenu>();

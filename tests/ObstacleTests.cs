@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Job 9: the obstacles of the example's courses, and jobs 10 and 11: the in-game menu and the sound.</summary>
+/// <summary>The obstacles of the example's courses, the in-game menu and the sound.</summary>
 public class ObstacleTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The rules that the course jobs rest on: score words, medals, achievements, the shot's cap.</summary>
+/// <summary>The rules that the courses rest on: score words, medals, achievements, the shot's cap.</summary>
 public class RulesTests
 {
     [Fact]
