@@ -58,17 +58,17 @@ public class DragShotMover2D : MonoBehaviour {
 						mouseDragging = true;
 						forceVector = Vector2.zero;
 
-						line = (GameObject)Instantiate(lineRenderer, transform.position, Quaternion.identity);
+						line = Instantiate(lineRenderer, transform.position, Quaternion.identity);
 						lineR = line.GetComponent<LineRenderer>();
 
-						posClick = (Vector2)Camera.main.ScreenToWorldPoint(touch.position);
+						posClick = Camera.main.ScreenToWorldPoint(touch.position);
 					}
 					break;
 
 				case TouchPhase.Moved:
 					if(mouseDragging)
 					{
-						Vector2 nPosition = (Vector2)Camera.main.ScreenToWorldPoint(touch.position);
+						Vector2 nPosition = Camera.main.ScreenToWorldPoint(touch.position);
 						dragDistance = Vector2.Distance(nPosition, posClick);
 
 						// Caps shot strength; e.g. maxDragDistance 2 and a drag of 3 units still
@@ -89,8 +89,7 @@ public class DragShotMover2D : MonoBehaviour {
 						// The aiming line points opposite the drag, the way the ball will travel;
 						// each axis is clamped separately, so a diagonal can reach about 1.41
 						// times maxDragDistance.
-						Vector2 ln = new Vector2(posClick.x - nPosition.x, posClick.y - nPosition.y );
-						Vector2 clampV = ln;
+						Vector2 clampV = new Vector2(posClick.x - nPosition.x, posClick.y - nPosition.y );
 
 						if(clampV.x > maxDragDistance)
 							clampV.x = maxDragDistance;
