@@ -83,9 +83,8 @@ public class EmplacementScript : MonoBehaviour
                 ps.emplacementSelected = hitEmplacement.collider.transform;
             }
         }
-        // Mode value 0 is creation, the first enum entry. Clearing on release lets the same cell
-        // be repainted in a later drag.
-        if (Input.GetMouseButtonUp(0) && (int)modeSelected == 0){
+        // Clearing on release lets the same cell be repainted in a later drag.
+        if (Input.GetMouseButtonUp(0) && modeSelected == mode.creation){
             //on vide la liste quand on relache le clic pour pouvoir reselectionner une emplacement après relachement
             listEmplacements.Clear();
             lastEmplacement = null;
@@ -184,10 +183,10 @@ public class EmplacementScript : MonoBehaviour
         // to (2.5, 2.5, 0).
         Vector3 instPosOffset = new Vector2(instPos.x - 0.5f, instPos.y + 0.5f);
         GameObject prefabTerrainToInstantiate = null;
-        Vector2 tmpcam = new Vector2(instPos.x, instPos.y+1);
+        Vector2 checkPos = new Vector2(instPos.x, instPos.y+1);
         // A raycast with zero direction acts as a point test. t is true whenever a terrain
         // collider covers the point one unit above.
-        RaycastHit2D verifTop = Physics2D.Raycast(tmpcam, Vector2.zero, Mathf.Infinity, layermaskTerrain);
+        RaycastHit2D verifTop = Physics2D.Raycast(checkPos, Vector2.zero, Mathf.Infinity, layermaskTerrain);
         if (verifTop.collider != null) {
             if(listEmplacements.Contains(verifTop.collider.gameObject)){
                 t = true;
@@ -198,8 +197,8 @@ public class EmplacementScript : MonoBehaviour
         }
         
         
-        tmpcam = new Vector2(instPos.x+1, instPos.y);
-        RaycastHit2D verifRight = Physics2D.Raycast(tmpcam, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
+        checkPos = new Vector2(instPos.x+1, instPos.y);
+        RaycastHit2D verifRight = Physics2D.Raycast(checkPos, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
         if (verifRight.collider != null) {
             if(listEmplacements.Contains(verifRight.collider.gameObject)){
                 r = true;
@@ -209,8 +208,8 @@ public class EmplacementScript : MonoBehaviour
             r = true;
         }
         
-        tmpcam = new Vector2(instPos.x, instPos.y-1);
-        RaycastHit2D verifBottom = Physics2D.Raycast(tmpcam, Vector2.zero, Mathf.Infinity, layermaskTerrain);
+        checkPos = new Vector2(instPos.x, instPos.y-1);
+        RaycastHit2D verifBottom = Physics2D.Raycast(checkPos, Vector2.zero, Mathf.Infinity, layermaskTerrain);
         if (verifBottom.collider != null) {
             if(listEmplacements.Contains(verifBottom.collider.gameObject)){
                 b = true;
@@ -220,8 +219,8 @@ public class EmplacementScript : MonoBehaviour
             b = true;
         }
         
-        tmpcam = new Vector2(instPos.x-1, instPos.y);
-        RaycastHit2D verifLeft = Physics2D.Raycast(tmpcam, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
+        checkPos = new Vector2(instPos.x-1, instPos.y);
+        RaycastHit2D verifLeft = Physics2D.Raycast(checkPos, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
         if (verifLeft.collider != null) {
             if(listEmplacements.Contains(verifLeft.collider.gameObject)){
                 l = true;
@@ -231,8 +230,8 @@ public class EmplacementScript : MonoBehaviour
             l = true;
         }
 
-        tmpcam = new Vector2(instPos.x-1, instPos.y + 1);
-        RaycastHit2D verifTL = Physics2D.Raycast(tmpcam, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
+        checkPos = new Vector2(instPos.x-1, instPos.y + 1);
+        RaycastHit2D verifTL = Physics2D.Raycast(checkPos, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
         if (verifTL.collider != null) {
             if(listEmplacements.Contains(verifTL.collider.gameObject)){
                 tl = true;
@@ -242,8 +241,8 @@ public class EmplacementScript : MonoBehaviour
             tl = true;
         }
 
-        tmpcam = new Vector2(instPos.x+1, instPos.y + 1);
-        RaycastHit2D verifTR = Physics2D.Raycast(tmpcam, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
+        checkPos = new Vector2(instPos.x+1, instPos.y + 1);
+        RaycastHit2D verifTR = Physics2D.Raycast(checkPos, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
         if (verifTR.collider != null) {
             if(listEmplacements.Contains(verifTR.collider.gameObject)){
                 tr = true;
@@ -252,8 +251,8 @@ public class EmplacementScript : MonoBehaviour
             }
             tr = true;
         }
-        tmpcam = new Vector2(instPos.x+1, instPos.y-1);
-        RaycastHit2D verifBR = Physics2D.Raycast(tmpcam, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
+        checkPos = new Vector2(instPos.x+1, instPos.y-1);
+        RaycastHit2D verifBR = Physics2D.Raycast(checkPos, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
         if (verifBR.collider != null) {
             if(listEmplacements.Contains(verifBR.collider.gameObject)){
                 br = true;
@@ -262,8 +261,8 @@ public class EmplacementScript : MonoBehaviour
             }
             br = true;
         }
-        tmpcam = new Vector2(instPos.x-1, instPos.y-1);
-        RaycastHit2D verifBL = Physics2D.Raycast(tmpcam, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
+        checkPos = new Vector2(instPos.x-1, instPos.y-1);
+        RaycastHit2D verifBL = Physics2D.Raycast(checkPos, Vector2.zero, Mathf.Infinity, layermaskTerrain);        
         if (verifBL.collider != null) {
             if(listEmplacements.Contains(verifBL.collider.gameObject)){
                 bl = true;
