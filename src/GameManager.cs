@@ -128,8 +128,7 @@ public class GameManager : MonoBehaviour
           yield return new WaitForSeconds(0.25f);
         }
 
-        ShowAdPlacementContent ad = null;
-        ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
+        ShowAdPlacementContent ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
 
         if (ad != null)
         {
@@ -145,8 +144,7 @@ public class GameManager : MonoBehaviour
             yield return null;
         }
 
-        ShowAdPlacementContent ad = null;
-        ad = Monetization.GetPlacementContent(placementIdReward) as ShowAdPlacementContent;
+        ShowAdPlacementContent ad = Monetization.GetPlacementContent(placementIdReward) as ShowAdPlacementContent;
 
         if (ad != null)
         {
