@@ -8,7 +8,7 @@ using UnityEngine;
 public class Bumper : MonoBehaviour
 {
     public Sprite bumping;
-    Sprite temp;
+    Sprite defaultSprite;
     public float force;
     public float maxForce;
     SpriteRenderer sr;
@@ -17,7 +17,7 @@ public class Bumper : MonoBehaviour
     void Start()
     {
         sr = GetComponent<SpriteRenderer>();
-        temp = sr.sprite;
+        defaultSprite = sr.sprite;
     }
 
     private void OnCollisionEnter2D(Collision2D collision)
@@ -55,7 +55,7 @@ public class Bumper : MonoBehaviour
     {
         sr.sprite = bumping;
         yield return new WaitForSeconds(.1f);
-        sr.sprite = temp;
+        sr.sprite = defaultSprite;
 
         yield return null;
     }

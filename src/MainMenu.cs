@@ -139,7 +139,7 @@ public class MainMenu : MonoBehaviour
         // "2.3_gem".
         foreach (Transform level in panelDetailParcours.transform.GetChild(0))
         {
-            string temp = numberParcours + "." + nbLevel;
+            string key = numberParcours + "." + nbLevel;
 
             // Pour les autres niveaux on les rends non cliquable 
             if (isParcoursPlayable == false)
@@ -147,7 +147,7 @@ public class MainMenu : MonoBehaviour
                 level.GetComponent<Button>().interactable = false;
             }
 
-            switch (PlayerPrefs.GetString(temp + "_Medal", string.Empty))
+            switch (PlayerPrefs.GetString(key + "_Medal", string.Empty))
             {
                 case "gold":
                     level.GetChild(1).GetComponent<Image>().sprite = goldMedal;
@@ -171,7 +171,7 @@ public class MainMenu : MonoBehaviour
             }
 
             // Affichage du/des gems recuperer
-            if (PlayerPrefs.GetString(temp + "_gem") == "got")
+            if (PlayerPrefs.GetString(key + "_gem") == "got")
             {
                 nbGem++;
                 Instantiate(gemOnButton, level);
