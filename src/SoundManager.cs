@@ -41,8 +41,6 @@ public class SoundManager : MonoBehaviour
         SelectMusic();
     }
 
-    private static System.Collections.Generic.Dictionary<string, int> _musics;
-
     public void PlaySFX(string clip, float volume, bool pitchMod = false) // peux jouer 2 SFX en même temps
     {
         AudioClip audioPlayed = null;
