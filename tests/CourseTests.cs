@@ -10,12 +10,6 @@ using static Play;
 /// <summary>The course scenes SP_1 and SP_2 as the example builds them.</summary>
 public class CourseTests
 {
-    static void SignIn()
-    {
-        GooglePlayGames.PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate(ok => { });
-    }
-
     [Fact]
     public void StartShowsTheFirstHoleOrThePickedOne()
     {

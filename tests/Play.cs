@@ -24,6 +24,13 @@ public static class Play
         Engine.Step(frames);
     }
 
+    /// <summary>Activates the sign-in stand-in and signs the player in, as the menu does at start.</summary>
+    public static void SignIn()
+    {
+        GooglePlayGames.PlayGamesPlatform.Activate();
+        Social.localUser.Authenticate(ok => { });
+    }
+
     public static GameObject Find(string name) => GameObject.Find(name);
     public static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     public static GameManager Gm => Find("GameManager").GetComponent<GameManager>();

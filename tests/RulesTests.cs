@@ -59,8 +59,7 @@ public class RulesTests
         Assert.Empty(Reported);
         Assert.False(PlayerPrefs.HasKey("achv_3"));
 
-        PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate(ok => { });
+        SignIn();
         Gm.GotGem(Hole(0).GetComponent<HoleScript>().gem.GetComponent<GemScript>());
         Finish(2);
         Assert.Equal(new[] { "3", "2" }, Reported);
